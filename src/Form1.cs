@@ -24,6 +24,22 @@ namespace CRV
             ,SE
             ,none
         }
+		/// <summary>
+		/// The overlay views. The int value is what is stored under "ViewType".
+		/// </summary>
+		private enum viewTypes
+		{
+			rot_crosshair
+			,rot_nocrosshair
+			,gm_crosshair
+			,gm_nocrosshair
+			,gs_crosshair
+			,gs_nocrosshair
+			,gsnw_nocrosshair
+			,gsne_nocrosshair
+			,gsse_nocrosshair
+			,gssw_nocrosshair
+		}
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuItem1;
 		private System.Windows.Forms.MenuItem menuFileOpen;
@@ -169,6 +185,10 @@ namespace CRV
 
 			aboutForm=new About(this.Text);
 
+			// phi here is the reciprocal golden ratio, about 0.618. paintROT_GM and setGSvals
+			// multiply sizes by it.
+			phi = (Math.Sqrt(5.0) - 1.0) / 2.0;
+
 			// Only the first command-line argument is considered, and only if it has an image
 			// extension.
 			if(argv.Length!=0)
@@ -179,10 +199,6 @@ namespace CRV
 					doOpen(s);
 				}
 			} // end of testing for commandline parameters and loading image on startup
-
-			// phi here is the reciprocal golden ratio, about 0.618. paintROT_GM and setGSvals
-			// multiply sizes by it.
-			phi = (Math.Sqrt(5.0) - 1.0) / 2.0;
 		} // end of public constructor
 
 		/// <summary>
@@ -457,6 +473,7 @@ namespace CRV
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Composition Rules Visualizer ";
 			this.Resize += new System.EventHandler(this.Form1_Resize);
+			this.Load += new System.EventHandler(this.Form1_Resize);
 			this.DragDrop += new System.Windows.Forms.DragEventHandler(this.Form1_DragDrop);
 			this.DragEnter += new System.Windows.Forms.DragEventHandler(this.Form1_DragEnter);
 			this.ResumeLayout(false);
@@ -550,7 +567,6 @@ namespace CRV
                 int rad = lineWidth+5;
                 int offset=rad;
                 Brush b = new SolidBrush(circlePen.Color);
-                lockedCrossHair=CrossHairs.none;
                 // A set marker is filled; every other marker is drawn as an outline.
                 if(lockedCrossHair!=CrossHairs.NW)
                 {
@@ -935,6 +951,7 @@ namespace CRV
 			if(f!=null)
 			{
 				doOpen(f);
+				pictureBox1.Refresh();
 			}
 		}
 
@@ -1026,6 +1043,7 @@ namespace CRV
 				// current image stays.
 				this.imageToShow = (System.Drawing.Image) Clipboard.GetDataObject().GetData(tempImg.GetType());
 				resizeImage();
+				pictureBox1.Refresh();
 			}
 		} // end of menuEditPaste_Click
 
