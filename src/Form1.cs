@@ -163,6 +163,7 @@ namespace CRV
 					}
 
 				} // end of testing for viewType
+				rk.Close();
 			} // end of testing whether the variable rk is configured
 			// switch checkmarks to line widths
 			switch(lineWidth)
@@ -523,7 +524,9 @@ namespace CRV
 
 		private void doOpen(string filename)
 		{
+			System.Drawing.Image previous = this.imageToShow;
 			this.imageToShow = System.Drawing.Image.FromFile(filename);
+			if(previous!=null) previous.Dispose();
 			File.OpenRead(filename).Close();
 			resizeImage();
 		}
@@ -603,6 +606,7 @@ namespace CRV
                 {
                     g.FillEllipse(b, h-offset,pictureBox1.Height-v-offset,   rad*2,rad*2);
                 }
+                b.Dispose();
             } // end of testing whether or not last drawing operation should be to display
               // hotspots NW, NE, SE, and/or SW
 
@@ -705,6 +709,7 @@ namespace CRV
 			// The matrix was multiplied into the shared Graphics, so it is cleared before the next
 			// paint.
 			e.Graphics.ResetTransform();
+			mx.Dispose();
 		} // end of pictureBox1_Paint()
 
 		private void menuViewLineColor_Click(object sender, System.EventArgs e)
@@ -717,6 +722,8 @@ namespace CRV
 			if(dr!=DialogResult.Cancel)
 			{ // begin testing for line color choose commands
 				this.lineColor = colorDialog1.Color;
+				this.linePen.Dispose();
+				this.circlePen.Dispose();
 				this.linePen = new Pen(this.lineColor,(float)this.lineWidth);
                 // The circle pen is thinner than the line pen: floor(log2(width)) gives 1 for 2,
                 // and 2 for both 5 and 7.
@@ -727,12 +734,13 @@ namespace CRV
 				RegistryKey rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 				if(rk==null)
 				{
-					Registry.CurrentUser.CreateSubKey(regKeyName);
+					Registry.CurrentUser.CreateSubKey(regKeyName).Close();
 					rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 				}
 				// ToArgb keeps alpha, so Color.FromArgb in the constructor restores the same
 				// colour.
 				rk.SetValue("LineColor",this.lineColor.ToArgb());
+				rk.Close();
 				pictureBox1.Refresh();
 			} // end of  line color choose commands
 		} // end of menuViewLineColor_Click
@@ -740,6 +748,8 @@ namespace CRV
 		private void setLineWidth(int val)
 		{
 			this.lineWidth = val;
+			if(this.linePen!=null) this.linePen.Dispose();
+			if(this.circlePen!=null) this.circlePen.Dispose();
 			this.linePen   = new Pen(this.lineColor,(float)this.lineWidth);
             this.circlePen = new Pen(this.lineColor,(float)(int)Math.Floor(Math.Log((double)this.lineWidth,2)));
             lockedCirclePen=circlePen;
@@ -747,11 +757,12 @@ namespace CRV
 			RegistryKey rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 			if(rk==null)
 			{
-				Registry.CurrentUser.CreateSubKey(regKeyName);
+				Registry.CurrentUser.CreateSubKey(regKeyName).Close();
 				rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 			}
 			// The width is stored as text to match the string cast in the constructor.
 			rk.SetValue("LineWidth",lineWidth.ToString());
+			rk.Close();
 			pictureBox1.Refresh();
 		} // end of setLineWidth()
 
@@ -791,10 +802,11 @@ namespace CRV
 			RegistryKey rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 			if(rk==null)
 			{
-				Registry.CurrentUser.CreateSubKey(regKeyName);
+				Registry.CurrentUser.CreateSubKey(regKeyName).Close();
 				rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 			}
 			rk.SetValue("ViewType",val);
+			rk.Close();
 			pictureBox1.Refresh();
 		}// end of setCrosshair()
 
@@ -804,10 +816,11 @@ namespace CRV
 			RegistryKey rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 			if(rk==null)
 			{
-				Registry.CurrentUser.CreateSubKey(regKeyName);
+				Registry.CurrentUser.CreateSubKey(regKeyName).Close();
 				rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
 			}
 			rk.SetValue("ViewType",val);
+			rk.Close();
 			pictureBox1.Refresh();
 		}// end of setSpiralSections()
 
@@ -1001,10 +1014,10 @@ namespace CRV
 		{
 			if(imageToShow!=null)
 			{
-				// Hit testing always uses the rule-of-thirds intersections, whatever view is
-				// selected.
-				int v=(int)(1.0/3.0*pictureBox1.Height);
-				int h=(int)(1.0/3.0*pictureBox1.Width );
+				// Hit testing uses the intersections that paintROT_GM draws for the selected view.
+				double part=(viewType==(int)viewTypes.gm_crosshair) ? phi : 1.0/3.0;
+				int v=(int)(part*pictureBox1.Height);
+				int h=(int)(part*pictureBox1.Width );
 				// This matches the circle radius used in paintROT_GM.
 				int dist = lineWidth+5; // distance of circle to detect mouse events from center
                                                     // of crosshairs
@@ -1014,17 +1027,17 @@ namespace CRV
                     testAndSet(CrossHairs.NW);
                 }
                 else
-                if(isPointWithinCircle(new Point(mouseE.X,mouseE.Y),new Point(2*h,v),dist))
+                if(isPointWithinCircle(new Point(mouseE.X,mouseE.Y),new Point(pictureBox1.Width-h,v),dist))
                                                                                         {
                     testAndSet(CrossHairs.NE);
                 }
                 else
-                if(isPointWithinCircle(new Point(mouseE.X,mouseE.Y),new Point(2*h,2*v),dist))
+                if(isPointWithinCircle(new Point(mouseE.X,mouseE.Y),new Point(pictureBox1.Width-h,pictureBox1.Height-v),dist))
                                                                                            {
                     testAndSet(CrossHairs.SE);
                 }
                 else
-                if(isPointWithinCircle(new Point(mouseE.X,mouseE.Y),new Point(h,2*v),dist))
+                if(isPointWithinCircle(new Point(mouseE.X,mouseE.Y),new Point(h,pictureBox1.Height-v),dist))
                                                                                        {
                     testAndSet(CrossHairs.SW);
                 }
@@ -1037,14 +1050,17 @@ namespace CRV
 		{
 			// The 1x1 bitmap is used only to get the Bitmap type for the clipboard query.
 			System.Drawing.Image tempImg = new Bitmap(1,1);	
-			if (Clipboard.GetDataObject().GetDataPresent(tempImg.GetType()))
+			if (Clipboard.GetDataObject()!=null && Clipboard.GetDataObject().GetDataPresent(tempImg.GetType()))
 			{
 				// The image is replaced only when the clipboard holds a bitmap; otherwise the
 				// current image stays.
+				System.Drawing.Image previous = this.imageToShow;
 				this.imageToShow = (System.Drawing.Image) Clipboard.GetDataObject().GetData(tempImg.GetType());
+				if(previous!=null && previous!=this.imageToShow) previous.Dispose();
 				resizeImage();
 				pictureBox1.Refresh();
 			}
+			tempImg.Dispose();
 		} // end of menuEditPaste_Click
 
 

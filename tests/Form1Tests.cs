@@ -149,6 +149,9 @@ namespace CRV.Tests
 				Clipboard.SetText("not a picture");
 				paste.PerformClick();
 				Assert.Same(first, field(form, "imageToShow"));
+				Clipboard.Clear();
+				paste.PerformClick();
+				Assert.Same(first, field(form, "imageToShow"));
 
 				DataObject bitmap = new DataObject();
 				bitmap.SetData(new Bitmap(900, 600));
