@@ -1050,12 +1050,13 @@ namespace CRV
 		{
 			// The 1x1 bitmap is used only to get the Bitmap type for the clipboard query.
 			System.Drawing.Image tempImg = new Bitmap(1,1);	
-			if (Clipboard.GetDataObject()!=null && Clipboard.GetDataObject().GetDataPresent(tempImg.GetType()))
+			IDataObject data = Clipboard.GetDataObject();
+			if (data!=null && data.GetDataPresent(tempImg.GetType()))
 			{
 				// The image is replaced only when the clipboard holds a bitmap; otherwise the
 				// current image stays.
 				System.Drawing.Image previous = this.imageToShow;
-				this.imageToShow = (System.Drawing.Image) Clipboard.GetDataObject().GetData(tempImg.GetType());
+				this.imageToShow = (System.Drawing.Image) data.GetData(tempImg.GetType());
 				if(previous!=null && previous!=this.imageToShow) previous.Dispose();
 				resizeImage();
 				pictureBox1.Refresh();
