@@ -496,20 +496,20 @@ namespace CRV
             // yield an image that appears *entirely* on the screen
 
             // determine whether to shrink by height or width ratio determined by
-            // which ratio is smallest, but never shrink by less than 1
-            float heightRatio = Math.Max(1,(float)this.imageToShow.Width  / (float)this.ClientRectangle.Width );
-            float widthRatio  = Math.Max(1,(float)this.imageToShow.Height / (float)this.ClientRectangle.Height);
+            // which ratio is largest, but never shrink by less than 1
+            float widthRatio  = Math.Max(1,(float)this.imageToShow.Width  / (float)this.ClientRectangle.Width );
+            float heightRatio = Math.Max(1,(float)this.imageToShow.Height / (float)this.ClientRectangle.Height);
             // Dividing by the larger ratio makes both dimensions fit. Example: a 2000x1000 image
             // in a 500x500 client gives ratios 4 and 2, so the box becomes 500x250.
-            if( heightRatio < widthRatio )
+            if( widthRatio < heightRatio )
             { // shrink width by height ratio
-                pictureBox1.Width  = (int)(this.imageToShow.Width  / widthRatio);
-                pictureBox1.Height = (int)(this.imageToShow.Height / widthRatio);
+                pictureBox1.Width  = (int)(this.imageToShow.Width  / heightRatio);
+                pictureBox1.Height = (int)(this.imageToShow.Height / heightRatio);
             }
             else
             { // shrink height by width ratio
-                pictureBox1.Width  = (int)(this.imageToShow.Width  / heightRatio);
-                pictureBox1.Height = (int)(this.imageToShow.Height / heightRatio);
+                pictureBox1.Width  = (int)(this.imageToShow.Width  / widthRatio);
+                pictureBox1.Height = (int)(this.imageToShow.Height / widthRatio);
             } // end of case deciding which ratio to use for shrinking
 
             // move to top, centered horizontally
