@@ -497,8 +497,8 @@ namespace CRV
 
             // determine whether to shrink by height or width ratio determined by
             // which ratio is largest, but never shrink by less than 1
-            float widthRatio  = Math.Max(1,(float)this.imageToShow.Width  / (float)this.ClientRectangle.Width );
-            float heightRatio = Math.Max(1,(float)this.imageToShow.Height / (float)this.ClientRectangle.Height);
+            float widthRatio  = Math.Max(1,(float)this.imageToShow.Width  / this.ClientRectangle.Width );
+            float heightRatio = Math.Max(1,(float)this.imageToShow.Height / this.ClientRectangle.Height);
             // Dividing by the larger ratio makes both dimensions fit. Example: a 2000x1000 image
             // in a 500x500 client gives ratios 4 and 2, so the box becomes 500x250.
             if( widthRatio < heightRatio )
@@ -533,12 +533,10 @@ namespace CRV
 
 		private void menuFileOpen_Click(object sender, System.EventArgs e)
 		{
-			DialogResult dr;
-			dr = openFileDialog1.ShowDialog();
-			if(dr!=DialogResult.Cancel)
+			if(openFileDialog1.ShowDialog()!=DialogResult.Cancel)
 			{
 				doOpen(openFileDialog1.FileName);
-			} // end of testing for dr!=DialogResult.Cancel
+			} // end of testing for DialogResult.Cancel
 			pictureBox1.Refresh();
 		}
 
@@ -717,17 +715,15 @@ namespace CRV
 			colorDialog1.AllowFullOpen=true;
 			colorDialog1.Color=this.lineColor;
 
-			DialogResult dr;
-			dr = colorDialog1.ShowDialog();
-			if(dr!=DialogResult.Cancel)
+			if(colorDialog1.ShowDialog()!=DialogResult.Cancel)
 			{ // begin testing for line color choose commands
 				this.lineColor = colorDialog1.Color;
 				this.linePen.Dispose();
 				this.circlePen.Dispose();
-				this.linePen = new Pen(this.lineColor,(float)this.lineWidth);
+				this.linePen = new Pen(this.lineColor,this.lineWidth);
                 // The circle pen is thinner than the line pen: floor(log2(width)) gives 1 for 2,
                 // and 2 for both 5 and 7.
-                this.circlePen = new Pen(this.lineColor,(float)(int)Math.Floor(Math.Log((double)this.lineWidth,2)));
+                this.circlePen = new Pen(this.lineColor,(float)Math.Floor(Math.Log(this.lineWidth,2)));
                 lockedCirclePen=circlePen;
 
 				// CreateSubKey's result is not kept, so the key is reopened writable.
@@ -750,8 +746,8 @@ namespace CRV
 			this.lineWidth = val;
 			if(this.linePen!=null) this.linePen.Dispose();
 			if(this.circlePen!=null) this.circlePen.Dispose();
-			this.linePen   = new Pen(this.lineColor,(float)this.lineWidth);
-            this.circlePen = new Pen(this.lineColor,(float)(int)Math.Floor(Math.Log((double)this.lineWidth,2)));
+			this.linePen   = new Pen(this.lineColor,this.lineWidth);
+            this.circlePen = new Pen(this.lineColor,(float)Math.Floor(Math.Log(this.lineWidth,2)));
             lockedCirclePen=circlePen;
 
 			RegistryKey rk=Registry.CurrentUser.OpenSubKey(regKeyName,true); // open for writing
@@ -1048,20 +1044,17 @@ namespace CRV
 
 		private void menuEditPaste_Click(object sender, System.EventArgs e)
 		{
-			// The 1x1 bitmap is used only to get the Bitmap type for the clipboard query.
-			System.Drawing.Image tempImg = new Bitmap(1,1);	
 			IDataObject data = Clipboard.GetDataObject();
-			if (data!=null && data.GetDataPresent(tempImg.GetType()))
+			if (data!=null && data.GetDataPresent(typeof(Bitmap)))
 			{
 				// The image is replaced only when the clipboard holds a bitmap; otherwise the
 				// current image stays.
 				System.Drawing.Image previous = this.imageToShow;
-				this.imageToShow = (System.Drawing.Image) data.GetData(tempImg.GetType());
+				this.imageToShow = (System.Drawing.Image) data.GetData(typeof(Bitmap));
 				if(previous!=null && previous!=this.imageToShow) previous.Dispose();
 				resizeImage();
 				pictureBox1.Refresh();
 			}
-			tempImg.Dispose();
 		} // end of menuEditPaste_Click
 
 
