@@ -41,11 +41,11 @@ namespace CRV
 			,gssw_nocrosshair
 		}
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem menuFile;
 		private System.Windows.Forms.MenuItem menuFileOpen;
 		private System.Windows.Forms.PictureBox pictureBox1;
 		private System.Windows.Forms.OpenFileDialog openFileDialog1;
-		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem menuView;
 		private System.Windows.Forms.MenuItem menuViewLineColor;
 		private System.Windows.Forms.ColorDialog colorDialog1;
 		private Color lineColor= Color.Orange;
@@ -55,19 +55,19 @@ namespace CRV
 		private System.Windows.Forms.MenuItem menuViewLineWidthLarge;
         private int lineWidth;
         private CrossHairs lockedCrossHair = CrossHairs.none;
-		private System.Windows.Forms.MenuItem menuFileAbout;
+		private System.Windows.Forms.MenuItem menuAbout;
 		private System.Drawing.Image imageToShow = null;
 		private System.Drawing.Pen linePen;
         private Pen circlePen;
         private Pen lockedCirclePen;
 		private const string regKeyName = @"SOFTWARE\Example Author\CRV\";
 		private About aboutForm;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem menuEdit;
 		private System.Windows.Forms.MenuItem menuEditPaste;
 		private System.Windows.Forms.ContextMenu contextMenu1;
 		private System.Windows.Forms.MenuItem menuContextPaste;
 		private System.Windows.Forms.MenuItem menuViewROT;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem menuViewSeparator;
 		private System.Windows.Forms.MenuItem menuViewShowCrosshair;
 		private System.Windows.Forms.MenuItem menuViewHideCrosshair;
 		private int viewType=(int)viewTypes.rot_nocrosshair;
@@ -75,7 +75,7 @@ namespace CRV
 		private System.Windows.Forms.MenuItem menuViewShowSpiralSections;
 		private System.Windows.Forms.MenuItem menuViewHideSpiralSections;
 		private double phi;
-		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem menuViewGM;
 		private System.Windows.Forms.MenuItem menuViewGMShowCrosshair;
 		private System.Windows.Forms.MenuItem menuViewGMHideCrosshair;
 		private System.Windows.Forms.MenuItem menuViewSpiralNW;
@@ -222,21 +222,21 @@ namespace CRV
 		{
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(Form1));
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.menuFile = new System.Windows.Forms.MenuItem();
 			this.menuFileOpen = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.menuEdit = new System.Windows.Forms.MenuItem();
 			this.menuEditPaste = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.menuView = new System.Windows.Forms.MenuItem();
 			this.menuViewLineColor = new System.Windows.Forms.MenuItem();
 			this.menuViewLineWidth = new System.Windows.Forms.MenuItem();
 			this.menuViewLineWidthSmall = new System.Windows.Forms.MenuItem();
 			this.menuViewLineWidthMedium = new System.Windows.Forms.MenuItem();
 			this.menuViewLineWidthLarge = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.menuViewSeparator = new System.Windows.Forms.MenuItem();
 			this.menuViewROT = new System.Windows.Forms.MenuItem();
 			this.menuViewShowCrosshair = new System.Windows.Forms.MenuItem();
 			this.menuViewHideCrosshair = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.menuViewGM = new System.Windows.Forms.MenuItem();
 			this.menuViewGMShowCrosshair = new System.Windows.Forms.MenuItem();
 			this.menuViewGMHideCrosshair = new System.Windows.Forms.MenuItem();
 			this.menuViewSpiral = new System.Windows.Forms.MenuItem();
@@ -246,7 +246,7 @@ namespace CRV
 			this.menuViewSpiralNE = new System.Windows.Forms.MenuItem();
 			this.menuViewSpiralSE = new System.Windows.Forms.MenuItem();
 			this.menuViewSpiralSW = new System.Windows.Forms.MenuItem();
-			this.menuFileAbout = new System.Windows.Forms.MenuItem();
+			this.menuAbout = new System.Windows.Forms.MenuItem();
 			this.pictureBox1 = new System.Windows.Forms.PictureBox();
 			this.contextMenu1 = new System.Windows.Forms.ContextMenu();
 			this.menuContextPaste = new System.Windows.Forms.MenuItem();
@@ -257,17 +257,17 @@ namespace CRV
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem1,
-																					  this.menuItem3,
-																					  this.menuItem2,
-																					  this.menuFileAbout});
+																					  this.menuFile,
+																					  this.menuEdit,
+																					  this.menuView,
+																					  this.menuAbout});
 			// 
-			// menuItem1
+			// menuFile
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuFile.Index = 0;
+			this.menuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuFileOpen});
-			this.menuItem1.Text = "&File";
+			this.menuFile.Text = "&File";
 			// 
 			// menuFileOpen
 			// 
@@ -276,12 +276,12 @@ namespace CRV
 			this.menuFileOpen.Text = "&Open";
 			this.menuFileOpen.Click += new System.EventHandler(this.menuFileOpen_Click);
 			// 
-			// menuItem3
+			// menuEdit
 			// 
-			this.menuItem3.Index = 1;
-			this.menuItem3.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuEdit.Index = 1;
+			this.menuEdit.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuEditPaste});
-			this.menuItem3.Text = "&Edit";
+			this.menuEdit.Text = "&Edit";
 			// 
 			// menuEditPaste
 			// 
@@ -290,17 +290,17 @@ namespace CRV
 			this.menuEditPaste.Text = "&Paste";
 			this.menuEditPaste.Click += new System.EventHandler(this.menuEditPaste_Click);
 			// 
-			// menuItem2
+			// menuView
 			// 
-			this.menuItem2.Index = 2;
-			this.menuItem2.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuView.Index = 2;
+			this.menuView.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuViewLineColor,
 																					  this.menuViewLineWidth,
-																					  this.menuItem4,
+																					  this.menuViewSeparator,
 																					  this.menuViewROT,
-																					  this.menuItem5,
+																					  this.menuViewGM,
 																					  this.menuViewSpiral});
-			this.menuItem2.Text = "&View";
+			this.menuView.Text = "&View";
 			// 
 			// menuViewLineColor
 			// 
@@ -335,10 +335,10 @@ namespace CRV
 			this.menuViewLineWidthLarge.Text = "&Large";
 			this.menuViewLineWidthLarge.Click += new System.EventHandler(this.menuViewLineWidthLarge_Click);
 			// 
-			// menuItem4
+			// menuViewSeparator
 			// 
-			this.menuItem4.Index = 2;
-			this.menuItem4.Text = "-";
+			this.menuViewSeparator.Index = 2;
+			this.menuViewSeparator.Text = "-";
 			// 
 			// menuViewROT
 			// 
@@ -360,13 +360,13 @@ namespace CRV
 			this.menuViewHideCrosshair.Text = "Without Crosshair";
 			this.menuViewHideCrosshair.Click += new System.EventHandler(this.menuViewHideCrosshair_Click);
 			// 
-			// menuItem5
+			// menuViewGM
 			// 
-			this.menuItem5.Index = 4;
-			this.menuItem5.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuViewGM.Index = 4;
+			this.menuViewGM.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuViewGMShowCrosshair,
 																					  this.menuViewGMHideCrosshair});
-			this.menuItem5.Text = "Golden Mean";
+			this.menuViewGM.Text = "Golden Mean";
 			// 
 			// menuViewGMShowCrosshair
 			// 
@@ -430,11 +430,11 @@ namespace CRV
 			this.menuViewSpiralSW.Text = "SW";
 			this.menuViewSpiralSW.Click += new System.EventHandler(this.menuViewSpiralSW_Click);
 			// 
-			// menuFileAbout
+			// menuAbout
 			// 
-			this.menuFileAbout.Index = 3;
-			this.menuFileAbout.Text = "About";
-			this.menuFileAbout.Click += new System.EventHandler(this.menuFileAbout_Click);
+			this.menuAbout.Index = 3;
+			this.menuAbout.Text = "About";
+			this.menuAbout.Click += new System.EventHandler(this.menuAbout_Click);
 			// 
 			// pictureBox1
 			// 
@@ -979,7 +979,7 @@ namespace CRV
 			
 		}
 
-		private void menuFileAbout_Click(object sender, System.EventArgs e)
+		private void menuAbout_Click(object sender, System.EventArgs e)
 		{
 			aboutForm.ShowDialog(this);
 		}

@@ -95,7 +95,7 @@ namespace CRV.Tests
 				form.Show();
 				for (int i = 0; i < 2; i++)
 				{
-					((MenuItem)field(form, "menuFileAbout")).PerformClick();
+					((MenuItem)field(form, "menuAbout")).PerformClick();
 					Assert.Equal(DialogResult.OK, about.DialogResult);
 					Assert.False(about.Visible);
 				}
