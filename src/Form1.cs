@@ -718,8 +718,8 @@ namespace CRV
 			if(colorDialog1.ShowDialog()!=DialogResult.Cancel)
 			{ // begin testing for line color choose commands
 				this.lineColor = colorDialog1.Color;
-				this.linePen.Dispose();
-				this.circlePen.Dispose();
+				if(this.linePen!=null) this.linePen.Dispose();
+				if(this.circlePen!=null) this.circlePen.Dispose();
 				this.linePen = new Pen(this.lineColor,this.lineWidth);
                 // The circle pen is thinner than the line pen: floor(log2(width)) gives 1 for 2,
                 // and 2 for both 5 and 7.
